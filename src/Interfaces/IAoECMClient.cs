@@ -1,0 +1,14 @@
+using Landelin.Dashboard.Models;
+using Refit;
+
+namespace Landelin.Dashboard.Interfaces
+{
+    /// <summary>
+    /// Refit client for the recent-drafts service.
+    /// </summary>
+    public interface IAoECMClient
+    {
+        [Get("/api/recentdrafts")]
+        Task<List<Draft>> GetRecentDrafts();
+    }
+}
