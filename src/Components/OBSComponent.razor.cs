@@ -466,7 +466,7 @@ namespace Landelin.Dashboard.Components
         /// </summary>
         protected override async Task OnInitializedAsync()
         {
-            landelinPlayers = await supabaseClient.GetPlünderpartyDataAsync();
+            landelinPlayers = await supabaseClient.GetVeltelinDataAsync();
 
             if (await localStorage.ContainKeyAsync("obsSettings"))
             {

@@ -1,0 +1,48 @@
+using Bunit;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.Configuration;
+
+namespace Landelin.Dashboard.Tests;
+
+/// <summary>
+/// Starts the stand-in of stubs/ on a free loopback port and joins the dashboard's services to it
+/// as Program does.
+/// </summary>
+public class StandInServer : IAsyncLifetime
+{
+    public const string ObsPassword = "geheim";
+
+    private readonly string? dataFolder;
+    private WebApplication app = null!;
+
+    public StandInServer() : this(null) { }
+
+    protected StandInServer(string? dataFolder) => this.dataFolder = dataFolder;
+
+    public string Url { get; private set; } = "";
+
+    public T Service<T>() where T : notnull => (T)app.Services.GetService(typeof(T))!;
+
+    public async Task InitializeAsync()
+    {
+        string[] args = ["--urls", "http://127.0.0.1:0", "--obs-password", ObsPassword];
+        app = StandIn.Build(dataFolder is null ? args : [.. args, "--data", dataFolder]);
+        await app.StartAsync();
+        Url = app.Urls.First();
+    }
+
+    public async Task DisposeAsync() => await app.DisposeAsync();
+
+    public BunitContext CreateContext()
+    {
+        var context = new BunitContext();
+        context.JSInterop.Mode = JSRuntimeMode.Loose;
+        var settings = new[] { "AoE2NetProxy", "AoECM", "LandeLin", "Supabase", "GoogleCalendar" }
+            .ToDictionary(name => $"ServiceUrls:{name}", _ => (string?)Url);
+        settings["GoogleCalendar:CalendarId"] = "liga@calendar.example";
+        settings["GoogleCalendar:Key"] = "test-key";
+        var configuration = new ConfigurationBuilder().AddInMemoryCollection(settings).Build();
+        Program.AddDashboardServices(context.Services, configuration, Url);
+        return context;
+    }
+}
