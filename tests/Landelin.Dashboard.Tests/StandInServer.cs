@@ -1,6 +1,10 @@
+using System.Net.Http.Json;
 using Bunit;
+using Landelin.Dashboard.Interfaces;
+using Landelin.Dashboard.Models;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
 
 namespace Landelin.Dashboard.Tests;
 
@@ -43,6 +47,35 @@ public class StandInServer : IAsyncLifetime
         settings["GoogleCalendar:Key"] = "test-key";
         var configuration = new ConfigurationBuilder().AddInMemoryCollection(settings).Build();
         Program.AddDashboardServices(context.Services, configuration, Url);
+        // The page's own files (participants.json) come from the app's wwwroot, as its host serves them.
+        context.Services.AddScoped(_ => new HttpClient(new WwwrootHandler()) { BaseAddress = new Uri("http://dashboard.test/") });
         return context;
     }
+
+    /// <summary>
+    /// The participants as the dashboard page loads them at its start.
+    /// </summary>
+    public static async Task<List<Participant>> LoadParticipantsAsync(BunitContext context)
+    {
+        var service = context.Services.GetRequiredService<IParticipantService>();
+        var json = await context.Services.GetRequiredService<HttpClient>().GetFromJsonAsync<List<JsonParticipant>>("participants.json");
+        return await service.GetAoEDataAsync(service.InitializeParticpants(json!));
+    }
+
+    private sealed class WwwrootHandler : HttpMessageHandler
+    {
+        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken) =>
+            Task.FromResult(new HttpResponseMessage
+            {
+                Content = new StringContent(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "wwwroot", request.RequestUri!.AbsolutePath.TrimStart('/'))))
+            });
+    }
+}
+
+/// <summary>
+/// A stand-in whose data folder is empty, so every data request fails.
+/// </summary>
+public class FailingStandInServer : StandInServer
+{
+    public FailingStandInServer() : base(Directory.CreateTempSubdirectory().FullName) { }
 }

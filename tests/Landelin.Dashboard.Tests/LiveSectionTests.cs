@@ -1,0 +1,103 @@
+using Bunit;
+using Landelin.Dashboard.Components;
+
+namespace Landelin.Dashboard.Tests;
+
+public class LiveSectionTests : IClassFixture<StandInServer>
+{
+    private readonly StandInServer server;
+
+    public LiveSectionTests(StandInServer server) => this.server = server;
+
+    [Fact]
+    public void Start_loads_the_participants_with_their_elo_and_shows_the_sections()
+    {
+        using var context = server.CreateContext();
+        var cut = context.Render<App>();
+
+        Assert.Contains("Lade Teilnehmer...", cut.Markup);
+        cut.WaitForAssertion(() => Assert.Contains("Ansgar\u00A0(1850)", cut.Find("table").TextContent), TimeSpan.FromSeconds(10));
+        Assert.Contains("Laufende Spiele", cut.Markup);
+        Assert.Contains("Drafts", cut.Markup);
+        Assert.Contains("Spiel Historie", cut.Markup);
+    }
+
+    [Fact]
+    public async Task Open_lobbies_show_only_lobbies_with_a_participant_and_their_links()
+    {
+        using var context = server.CreateContext();
+        var participants = await StandInServer.LoadParticipantsAsync(context);
+        var cut = context.Render<OpenLobbiesComponent>(p => p.Add(c => c.Participants, participants));
+
+        cut.WaitForAssertion(() => Assert.Equal(2, cut.FindAll("tbody tr").Count), TimeSpan.FromSeconds(10));
+        Assert.DoesNotContain("300002", cut.Markup);
+        var training = cut.FindAll("tbody tr").Single(r => r.TextContent.Contains("300001"));
+        Assert.Contains("Ansgar\u00A0(1850)", training.TextContent);
+        Assert.Contains("1A", training.TextContent);
+        Assert.Equal(["aoe2de://0/300001", "aoe2de://1/300001"], training.QuerySelectorAll("a").Select(a => a.GetAttribute("href")));
+        // A slot without a name is named from the participants.
+        Assert.Contains("Bertholt\u00A0(1720)", cut.FindAll("tbody tr").Single(r => r.TextContent.Contains("300003")).TextContent);
+    }
+
+    [Fact]
+    public async Task Running_matches_show_participants_with_ratings_and_the_switches_filter_them()
+    {
+        using var context = server.CreateContext();
+        var participants = await StandInServer.LoadParticipantsAsync(context);
+        var cut = context.Render<OnGoingMatchComponent>(p => p.Add(c => c.Participants, participants));
+
+        cut.WaitForAssertion(() => Assert.Equal(2, cut.FindAll("tbody tr").Count), TimeSpan.FromSeconds(10));
+        Assert.DoesNotContain("400003", cut.Markup);
+        var automatch = cut.FindAll("tbody tr").Single(r => r.TextContent.Contains("AUTOMATCH"));
+        Assert.Contains("1850", automatch.TextContent);
+        Assert.Contains("1450", automatch.TextContent);
+        Assert.Contains("Ø 1650 Elo", automatch.TextContent);
+        // A slot without a name gets it from the Elo service.
+        Assert.Contains("Dagobert", cut.FindAll("tbody tr").Single(r => r.TextContent.Contains("400002")).TextContent);
+
+        cut.Find("#rankedSwitch").Change(false);
+        Assert.DoesNotContain("AUTOMATCH", cut.Markup);
+        cut.Find("#rankedSwitch").Change(true);
+        cut.Find("#mapSwitch").Change(true);
+        Assert.DoesNotContain("AUTOMATCH", cut.Markup);
+        Assert.Contains("P9 Arena", cut.Markup);
+        cut.Find("#spoilerSwitch").Change(false);
+        Assert.DoesNotContain("Koreaner", cut.Markup);
+    }
+
+    [Fact]
+    public void Drafts_of_the_tournament_can_be_copied_and_watched()
+    {
+        using var context = server.CreateContext();
+        var cut = context.Render<DraftComponent>();
+
+        cut.WaitForAssertion(() => Assert.Equal(2, cut.FindAll("tbody tr").Count), TimeSpan.FromSeconds(10));
+        Assert.DoesNotContain("Fremder", cut.Markup);
+        var first = cut.FindAll("tbody tr")[0];
+        Assert.Contains("Civs", first.TextContent);
+        Assert.Equal("https://aoe2cm.net/spectate/aBcDe", first.QuerySelector("a")!.GetAttribute("href"));
+
+        first.QuerySelector("button")!.Click();
+        Assert.Equal("https://aoe2cm.net/spectate/aBcDe", context.JSInterop.VerifyInvoke("navigator.clipboard.writeText").Arguments[0]);
+    }
+}
+
+public class FailedRequestTests : IClassFixture<FailingStandInServer>
+{
+    private readonly FailingStandInServer server;
+
+    public FailedRequestTests(FailingStandInServer server) => this.server = server;
+
+    [Fact]
+    public void A_failed_request_only_clears_the_spinner()
+    {
+        using var context = server.CreateContext();
+        var lobbies = context.Render<OpenLobbiesComponent>(p => p.Add(c => c.Participants, []));
+        var matches = context.Render<OnGoingMatchComponent>(p => p.Add(c => c.Participants, []));
+
+        lobbies.WaitForAssertion(() => Assert.Empty(lobbies.FindAll(".spinner-border")), TimeSpan.FromSeconds(10));
+        matches.WaitForAssertion(() => Assert.Empty(matches.FindAll(".spinner-border")), TimeSpan.FromSeconds(10));
+        Assert.Contains("Keine Lobbies gefunden", lobbies.Markup);
+        Assert.Contains("Keine Spiele gefunden", matches.Markup);
+    }
+}
