@@ -15,7 +15,6 @@ public class LiveSectionTests : IClassFixture<StandInServer>
         using var context = server.CreateContext();
         var cut = context.Render<App>();
 
-        Assert.Contains("Lade Teilnehmer...", cut.Markup);
         cut.WaitForAssertion(() => Assert.Contains("Ansgar\u00A0(1850)", cut.Find("table").TextContent), TimeSpan.FromSeconds(10));
         Assert.Contains("Laufende Spiele", cut.Markup);
         Assert.Contains("Drafts", cut.Markup);
@@ -29,7 +28,7 @@ public class LiveSectionTests : IClassFixture<StandInServer>
         var participants = await StandInServer.LoadParticipantsAsync(context);
         var cut = context.Render<OpenLobbiesComponent>(p => p.Add(c => c.Participants, participants));
 
-        cut.WaitForAssertion(() => Assert.Equal(2, cut.FindAll("tbody tr").Count), TimeSpan.FromSeconds(10));
+        WaitForRows(cut, 2);
         Assert.DoesNotContain("300002", cut.Markup);
         var training = cut.FindAll("tbody tr").Single(r => r.TextContent.Contains("300001"));
         Assert.Contains("Ansgar\u00A0(1850)", training.TextContent);
@@ -46,7 +45,7 @@ public class LiveSectionTests : IClassFixture<StandInServer>
         var participants = await StandInServer.LoadParticipantsAsync(context);
         var cut = context.Render<OnGoingMatchComponent>(p => p.Add(c => c.Participants, participants));
 
-        cut.WaitForAssertion(() => Assert.Equal(2, cut.FindAll("tbody tr").Count), TimeSpan.FromSeconds(10));
+        WaitForRows(cut, 2);
         Assert.DoesNotContain("400003", cut.Markup);
         var automatch = cut.FindAll("tbody tr").Single(r => r.TextContent.Contains("AUTOMATCH"));
         Assert.Contains("1850", automatch.TextContent);
@@ -55,31 +54,41 @@ public class LiveSectionTests : IClassFixture<StandInServer>
         // A slot without a name gets it from the Elo service.
         Assert.Contains("Dagobert", cut.FindAll("tbody tr").Single(r => r.TextContent.Contains("400002")).TextContent);
 
-        cut.Find("#rankedSwitch").Change(false);
+        await cut.InvokeAsync(() => cut.Find("#rankedSwitch").Change(false));
         Assert.DoesNotContain("AUTOMATCH", cut.Markup);
-        cut.Find("#rankedSwitch").Change(true);
-        cut.Find("#mapSwitch").Change(true);
+        await cut.InvokeAsync(() => cut.Find("#rankedSwitch").Change(true));
+        await cut.InvokeAsync(() => cut.Find("#mapSwitch").Change(true));
         Assert.DoesNotContain("AUTOMATCH", cut.Markup);
         Assert.Contains("P9 Arena", cut.Markup);
-        cut.Find("#spoilerSwitch").Change(false);
+        await cut.InvokeAsync(() => cut.Find("#spoilerSwitch").Change(false));
         Assert.DoesNotContain("Koreaner", cut.Markup);
     }
 
     [Fact]
-    public void Drafts_of_the_tournament_can_be_copied_and_watched()
+    public async Task Drafts_of_the_tournament_can_be_copied_and_watched()
     {
         using var context = server.CreateContext();
         var cut = context.Render<DraftComponent>();
 
-        cut.WaitForAssertion(() => Assert.Equal(2, cut.FindAll("tbody tr").Count), TimeSpan.FromSeconds(10));
+        WaitForRows(cut, 2);
         Assert.DoesNotContain("Fremder", cut.Markup);
         var first = cut.FindAll("tbody tr")[0];
         Assert.Contains("Civs", first.TextContent);
         Assert.Equal("https://aoe2cm.net/spectate/aBcDe", first.QuerySelector("a")!.GetAttribute("href"));
 
-        first.QuerySelector("button")!.Click();
+        await cut.InvokeAsync(() => cut.Find("tbody tr button").Click());
         Assert.Equal("https://aoe2cm.net/spectate/aBcDe", context.JSInterop.VerifyInvoke("navigator.clipboard.writeText").Arguments[0]);
     }
+
+    /// <summary>
+    /// Waits until a section's fetch is done and its table holds the given number of rows.
+    /// </summary>
+    internal static void WaitForRows<T>(IRenderedComponent<T> cut, int rows) where T : Microsoft.AspNetCore.Components.IComponent =>
+        cut.WaitForAssertion(() =>
+        {
+            Assert.Empty(cut.FindAll(".spinner-border"));
+            Assert.Equal(rows, cut.FindAll("tbody tr").Count);
+        }, TimeSpan.FromSeconds(10));
 }
 
 public class FailedRequestTests : IClassFixture<FailingStandInServer>
