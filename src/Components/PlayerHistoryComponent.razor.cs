@@ -27,7 +27,7 @@ namespace Landelin.Dashboard.Components
             if (!selectedPlayer.HasValue) return;
 
             loadingMatchHistory = true;
-
+            matchHistory = await aoe2NetProxyClient.GetPlayerMatchHistory(selectedPlayer.Value, 10);
             loadingMatchHistory = false;
 
             StateHasChanged();
