@@ -46,6 +46,7 @@ public class StandInServer : IAsyncLifetime
         settings["GoogleCalendar:CalendarId"] = "liga@calendar.example";
         settings["GoogleCalendar:Key"] = "test-key";
         var configuration = new ConfigurationBuilder().AddInMemoryCollection(settings).Build();
+        context.Services.AddSingleton<IConfiguration>(configuration);
         Program.AddDashboardServices(context.Services, configuration, Url);
         // The page's own files (participants.json) come from the app's wwwroot, as its host serves them.
         context.Services.AddScoped(_ => new HttpClient(new WwwrootHandler()) { BaseAddress = new Uri("http://dashboard.test/") });
