@@ -22,6 +22,20 @@ public class LiveSectionTests : IClassFixture<StandInServer>
     }
 
     [Fact]
+    public void Info_and_obs_panels_are_modals_opened_by_their_buttons()
+    {
+        using var context = server.CreateContext();
+        var cut = context.Render<App>();
+
+        foreach (var modal in new[] { "faqModal", "obsModal" })
+        {
+            Assert.NotNull(cut.Find($"button[data-bs-toggle=modal][data-bs-target='#{modal}']"));
+            Assert.Contains("modal", cut.Find($"#{modal}").ClassList);
+        }
+        Assert.Contains("Plünderparty Webseite", cut.Find("#faqModal").TextContent);
+    }
+
+    [Fact]
     public async Task Open_lobbies_show_only_lobbies_with_a_participant_and_their_links()
     {
         using var context = server.CreateContext();
