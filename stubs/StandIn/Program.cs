@@ -32,7 +32,10 @@ public static class StandIn
         app.MapGet("/api/bravilix/elo/{playerId:int}", (int playerId) =>
             Where("players.json", p => (int)p["id"]! == playerId).FirstOrDefault() is { } player ? Results.Json(player) : Results.NotFound());
         app.MapGet("/api/bravilix/multiple/{playerIds}", (string playerIds) =>
-            Where("players.json", p => playerIds.Split(',').Contains(p["id"]!.ToString())));
+        {
+            var ids = playerIds.Split(',');
+            return Where("players.json", p => ids.Contains(p["id"]!.ToString()));
+        });
         app.MapGet("/rest/v1/pp_publicdata", () => Read("publicdata.json"));
         app.MapGet("/calendar/v3/calendars/{calendarId}/events", (string calendarId, DateTimeOffset timeMin) =>
             new JsonObject
