@@ -4,7 +4,7 @@ using Landelin.Dashboard.Models;
 
 namespace Landelin.Dashboard.Components
 {
-    public partial class DraftComponent : ComponentBase
+    public partial class DraftComponent : ComponentBase, IDisposable
     {
         [Parameter]
         public EventCallback GetRecentDraftsEvent { get; set; }
@@ -18,13 +18,13 @@ namespace Landelin.Dashboard.Components
         private List<Draft> recentDrafts = [];
         private DateTime lastDraftRefresh = DateTime.Now;
         private bool loadingRecentDrafts = false;
+        private readonly CancellationTokenSource timerCancellation = new();
 
         protected override async Task OnInitializedAsync()
         {
             await GetRecentDrafts();
             // The timer loop is started without await so initialization can finish; it then
-            // refreshes every 100 seconds for the life of the component, and any exception it
-            // raises goes unobserved.
+            // refreshes every 100 seconds until the component is disposed.
             DraftTimer();
         }
 
@@ -33,7 +33,18 @@ namespace Landelin.Dashboard.Components
             loadingRecentDrafts = true;
             StateHasChanged();
             
-            var drafts = await aoeCMClient.GetRecentDrafts();
+            List<Draft> drafts;
+            try
+            {
+                drafts = await aoeCMClient.GetRecentDrafts();
+            }
+            catch (Exception)
+            {
+                // A failed fetch only clears the spinner; the previous rows and the refresh time stay.
+                loadingRecentDrafts = false;
+                StateHasChanged();
+                return;
+            }
             // The list is cleared after the fetch returns, so old rows stay visible while loading.
             recentDrafts = [];
             foreach (var draft in drafts)
@@ -60,10 +71,12 @@ namespace Landelin.Dashboard.Components
         private async Task DraftTimer()
         {
             using PeriodicTimer timer = new(TimeSpan.FromSeconds(100));
-            while (await timer.WaitForNextTickAsync())
+            while (await timer.WaitForNextTickAsync(timerCancellation.Token))
             {
                 await GetRecentDrafts();
             }
         }
+
+        public void Dispose() => timerCancellation.Cancel();
     }
 }

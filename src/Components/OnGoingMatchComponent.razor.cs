@@ -10,7 +10,7 @@ namespace Landelin.Dashboard.Components;
 /// Lists running matches that include at least one registered participant, refreshed every 30
 /// seconds, with render-time switches for ranked games, map pack and spoilers.
 /// </summary>
-public class OnGoingMatchComponent : ComponentBase
+public class OnGoingMatchComponent : ComponentBase, IDisposable
 {
     [Parameter]
     public required List<Participant> Participants { get; set; }
@@ -24,6 +24,7 @@ public class OnGoingMatchComponent : ComponentBase
     /// </summary>
     private List<AoE2LobbyMatch> matches = new();
     private bool loadingOngoingMatches;
+    private readonly CancellationTokenSource timerCancellation = new();
     /// <summary>
     /// Starts at construction time so the empty-state text shows a time before the first fetch
     /// completes.
@@ -279,7 +280,7 @@ public class OnGoingMatchComponent : ComponentBase
     }
 
     /// <summary>
-    /// A failed request or an empty result only clears the spinner. The previous matches and the
+    /// A failed request only clears the spinner. The previous matches and the
     /// refresh time stay as they were.
     /// </summary>
     private async Task GetOngoingMatches()
@@ -297,7 +298,7 @@ public class OnGoingMatchComponent : ComponentBase
         }
 
         var ongoingMatches = await matchRequest.Content.ReadFromJsonAsync<List<AoE2LobbyMatch>>();
-        if (ongoingMatches == null || ongoingMatches.Count == 0)
+        if (ongoingMatches == null)
         {
             loadingOngoingMatches = false;
             StateHasChanged();
@@ -370,9 +371,20 @@ public class OnGoingMatchComponent : ComponentBase
         // The loop awaits each fetch before waiting again, so refreshes never overlap. Ticks
         // missed during a slow fetch are collapsed into one by PeriodicTimer.
         using var timer = new PeriodicTimer(TimeSpan.FromSeconds(30));
-        while (await timer.WaitForNextTickAsync())
+        while (await timer.WaitForNextTickAsync(timerCancellation.Token))
         {
-            await this.GetOngoingMatches();
+            try
+            {
+                await this.GetOngoingMatches();
+            }
+            catch (Exception)
+            {
+                // A refresh that throws counts as a failed request, and the next tick tries again.
+                loadingOngoingMatches = false;
+                StateHasChanged();
+            }
         }
     }
+
+    public void Dispose() => timerCancellation.Cancel();
 }

@@ -10,7 +10,7 @@ namespace Landelin.Dashboard.Components;
 /// Lists open lobbies that include at least one registered participant, refreshed every 30 seconds,
 /// with join and spectate links.
 /// </summary>
-public class OpenLobbiesComponent : ComponentBase
+public class OpenLobbiesComponent : ComponentBase, IDisposable
 {
     [Parameter]
     public required List<Participant> Participants { get; set; }
@@ -19,6 +19,7 @@ public class OpenLobbiesComponent : ComponentBase
 
     private List<AoE2LobbyLobby> lobbies = new();
     private bool loadingOpenLobbies;
+    private readonly CancellationTokenSource timerCancellation = new();
     private DateTime lastLobbyRefresh = DateTime.Now;
 
     /// <summary>
@@ -139,7 +140,7 @@ public class OpenLobbiesComponent : ComponentBase
     }
 
     /// <summary>
-    /// A failed request or an empty result only clears the spinner. The previous lobbies and the
+    /// A failed request only clears the spinner. The previous lobbies and the
     /// refresh time stay as they were.
     /// </summary>
     private async Task GetOpenLobbies()
@@ -156,7 +157,7 @@ public class OpenLobbiesComponent : ComponentBase
         }
         // This local shadows the field. The field is assigned only at the end, after filtering.
         var lobbies = await lobbyRequest.Content.ReadFromJsonAsync<List<AoE2LobbyLobby>>();
-        if (lobbies == null || lobbies.Count == 0)
+        if (lobbies == null)
         {
             loadingOpenLobbies = false;
             StateHasChanged();
@@ -191,9 +192,20 @@ public class OpenLobbiesComponent : ComponentBase
     {
         // Each fetch is awaited before the next wait, so refreshes never overlap.
         using var timer = new PeriodicTimer(TimeSpan.FromSeconds(30));
-        while (await timer.WaitForNextTickAsync())
+        while (await timer.WaitForNextTickAsync(timerCancellation.Token))
         {
-            await this.GetOpenLobbies();
+            try
+            {
+                await this.GetOpenLobbies();
+            }
+            catch (Exception)
+            {
+                // A refresh that throws counts as a failed request, and the next tick tries again.
+                loadingOpenLobbies = false;
+                StateHasChanged();
+            }
         }
     }
+
+    public void Dispose() => timerCancellation.Cancel();
 }

@@ -1,5 +1,7 @@
 using Bunit;
 using Landelin.Dashboard.Components;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
 
 namespace Landelin.Dashboard.Tests;
 
@@ -122,5 +124,71 @@ public class FailedRequestTests : IClassFixture<FailingStandInServer>
         matches.WaitForAssertion(() => Assert.Empty(matches.FindAll(".spinner-border")), TimeSpan.FromSeconds(10));
         Assert.Contains("Keine Lobbies gefunden", lobbies.Markup);
         Assert.Contains("Keine Spiele gefunden", matches.Markup);
+    }
+
+    [Fact]
+    public void A_failed_draft_fetch_only_clears_the_spinner()
+    {
+        using var context = server.CreateContext();
+        var drafts = context.Render<DraftComponent>();
+
+        drafts.WaitForAssertion(() => Assert.Empty(drafts.FindAll(".spinner-border")), TimeSpan.FromSeconds(10));
+        Assert.Contains("Keine Drafts gefunden", drafts.Markup);
+    }
+}
+
+public class RefreshTests
+{
+    [Fact]
+    public async Task A_tick_shows_an_empty_answer_outlives_a_lost_service_and_ends_with_the_section()
+    {
+        var (emptied, data) = await StandInServer.StartOnCopyAsync();
+        var (lost, _) = await StandInServer.StartOnCopyAsync();
+        using var emptiedContext = emptied.CreateContext();
+        using var lostContext = lost.CreateContext();
+        using var removedContext = emptied.CreateContext();
+        var requests = 0;
+        removedContext.Services.ConfigureHttpClientDefaults(b => b.AddHttpMessageHandler(() => new CountingHandler(() => Interlocked.Increment(ref requests))));
+        var participants = await StandInServer.LoadParticipantsAsync(emptiedContext);
+        IRenderedComponent<IComponent>[] Sections(BunitContext context)
+        {
+            IRenderedComponent<IComponent>[] sections =
+            [
+                context.Render<OpenLobbiesComponent>(p => p.Add(c => c.Participants, participants)),
+                context.Render<OnGoingMatchComponent>(p => p.Add(c => c.Participants, participants)),
+            ];
+            Array.ForEach(sections, section => LiveSectionTests.WaitForRows(section, 2));
+            return sections;
+        }
+        var emptiedSections = Sections(emptiedContext);
+        var lostSections = Sections(lostContext);
+        Sections(removedContext);
+
+        File.WriteAllText(Path.Combine(data, "lobbies.json"), "[]");
+        File.WriteAllText(Path.Combine(data, "matches.json"), "[]");
+        await lost.DisposeAsync();
+        await removedContext.DisposeComponentsAsync();
+        var requestsBefore = requests;
+        // Each section refreshes 30 seconds after its first load.
+        await Task.Delay(TimeSpan.FromSeconds(35));
+
+        Assert.Contains("Keine Lobbies gefunden", emptiedSections[0].Markup);
+        Assert.Contains("Keine Spiele gefunden", emptiedSections[1].Markup);
+        Assert.All(lostSections, section =>
+        {
+            Assert.Empty(section.FindAll(".spinner-border"));
+            Assert.Equal(2, section.FindAll("tbody tr").Count);
+        });
+        Assert.Equal(requestsBefore, requests);
+        await emptied.DisposeAsync();
+    }
+
+    private sealed class CountingHandler(Action count) : DelegatingHandler
+    {
+        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+        {
+            count();
+            return base.SendAsync(request, cancellationToken);
+        }
     }
 }

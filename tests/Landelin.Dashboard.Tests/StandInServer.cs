@@ -37,6 +37,21 @@ public class StandInServer : IAsyncLifetime
 
     public async Task DisposeAsync() => await app.DisposeAsync();
 
+    /// <summary>
+    /// Starts a stand-in on a copy of the data folder, which the test may then change.
+    /// </summary>
+    public static async Task<(StandInServer Server, string Data)> StartOnCopyAsync()
+    {
+        var data = Directory.CreateTempSubdirectory().FullName;
+        foreach (var file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "data")))
+        {
+            File.Copy(file, Path.Combine(data, Path.GetFileName(file)));
+        }
+        var server = new StandInServer(data);
+        await server.InitializeAsync();
+        return (server, data);
+    }
+
     public BunitContext CreateContext()
     {
         var context = new BunitContext();
