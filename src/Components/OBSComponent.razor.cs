@@ -399,14 +399,16 @@ namespace Landelin.Dashboard.Components
             builder.AddAttribute(6, "onchange", EventCallback.Factory.CreateBinder(this, setValue, value));
             builder.SetUpdatesAttributeName("value");
             builder.OpenElement(7, "option");
-            builder.AddAttribute(8, "selected");
-            builder.AddContent(9, "Keine Quelle");
+            // The empty value unlinks the field; sending skips fields without a source.
+            builder.AddAttribute(8, "value", string.Empty);
+            builder.AddAttribute(9, "selected");
+            builder.AddContent(10, "Keine Quelle");
             builder.CloseElement();
             foreach (var source in obsSceneCache.OrderBy(s => s.Name))
             {
-                builder.OpenElement(10, "option");
-                builder.AddAttribute(11, "value", source.Name);
-                builder.AddContent(12, source.Name);
+                builder.OpenElement(11, "option");
+                builder.AddAttribute(12, "value", source.Name);
+                builder.AddContent(13, source.Name);
                 builder.CloseElement();
             }
             builder.CloseElement();
@@ -556,6 +558,9 @@ namespace Landelin.Dashboard.Components
             }
             finally
             {
+                // The busy flag is also cleared when the loop ends with an exception.
+                isGetObsData = false;
+                StateHasChanged();
                 ws?.Dispose();
             }
         }
@@ -677,7 +682,7 @@ namespace Landelin.Dashboard.Components
         /// </summary>
         private async Task ReceivedClientRequestResponse(string message, ClientWebSocket ws)
         {
-            JsonDocument doc = JsonDocument.Parse(message);
+            using JsonDocument doc = JsonDocument.Parse(message);
             string requestType = string.Empty;
 
             try
@@ -703,9 +708,10 @@ namespace Landelin.Dashboard.Components
                 // The scene count is remembered so that the item-list replies can be counted
                 // against it. The merge runs only when the number of replies equals this count.
                 sceneCount = response.Body.ResponseData.Scenes.Count;
-                // The temporary list is rebuilt on every scan, so sources from an earlier scan do
-                // not carry over.
+                // The temporary list and the reply counter are reset on every scan, so nothing
+                // from an earlier scan carries over.
                 obsSceneCacheTemp.Clear();
+                sceneItemCount = 0;
 
                 foreach (OBSScene scene in response.Body.ResponseData.Scenes)
                 {
@@ -755,8 +761,7 @@ namespace Landelin.Dashboard.Components
                     }
                 }
 
-                // One count per scene reply. The counter is reset to 0 once all replies are in, so
-                // a later scan starts fresh.
+                // One count per scene reply. The counter is reset to 0 once all replies are in.
                 sceneItemCount++;
                 if (sceneItemCount == sceneCount)
                 {
@@ -911,7 +916,7 @@ namespace Landelin.Dashboard.Components
                 }
 
                 // Ranked values come from rankedPlayer1. If the chosen player had no rating entry
-                // of Type 3, this sends whatever values the object held before, starting at 0.
+                // of Type 3, this sends 0.
                 if (!string.IsNullOrEmpty(selectedScenePlayer1Games))
                 {
                     inputRequests.Add(new OBSInputRequest()
@@ -1378,15 +1383,14 @@ namespace Landelin.Dashboard.Components
 
         /// <summary>
         /// Fetches the ranked numbers for player 1 after the selection changes. Only the rating
-        /// entry with Type 3 is used. When there is none, the previous numbers stay in
-        /// rankedPlayer1.
+        /// entry with Type 3 is used. When there is none, the numbers are 0.
         /// </summary>
         private async Task GetPlayer1Data()
         {
             if (selectedPlayer1 is not null)
             {
                 LandelinAoEPlayer player = await landeLinClient.GetPlayer(selectedPlayer1.Value);
-                rankedPlayer1.Id = player.Id;
+                rankedPlayer1 = new RankedPlayer { Id = player.Id };
                 var ratings = player.Ratings.FirstOrDefault(r => r.Type == 3);
                 if (ratings is not null)
                 {
@@ -1408,7 +1412,7 @@ namespace Landelin.Dashboard.Components
             if (selectedPlayer2 is not null)
             {
                 LandelinAoEPlayer player = await landeLinClient.GetPlayer(selectedPlayer2.Value);
-                rankedPlayer2.Id = player.Id;
+                rankedPlayer2 = new RankedPlayer { Id = player.Id };
                 var ratings = player.Ratings.FirstOrDefault(r => r.Type == 3);
                 if (ratings is not null)
                 {

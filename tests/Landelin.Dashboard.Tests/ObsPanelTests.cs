@@ -11,13 +11,13 @@ public class ObsPanelTests : IClassFixture<StandInServer>
 
     public ObsPanelTests(StandInServer server) => this.server = server;
 
-    private IRenderedComponent<OBSComponent> RenderConnected(BunitContext context, string password, string filter)
+    private IRenderedComponent<OBSComponent> RenderConnected(BunitContext context, string password, string filter, StandInServer? obs = null)
     {
         var cut = context.Render<OBSComponent>();
         // The league's players load first; the panel is ready once they are options.
         cut.WaitForAssertion(() => Assert.Equal(5, cut.FindAll("#player1Select option").Count), TimeSpan.FromSeconds(10));
         Change(cut, "#ObsIp", "127.0.0.1");
-        Change(cut, "#ObsPort", new Uri(server.Url).Port.ToString());
+        Change(cut, "#ObsPort", new Uri((obs ?? server).Url).Port.ToString());
         Change(cut, "#ObsPassword", password);
         Change(cut, "#ObsFilter", filter);
         return cut;
@@ -64,6 +64,36 @@ public class ObsPanelTests : IClassFixture<StandInServer>
         cut.WaitForAssertion(() => Assert.NotNull(Stored(context, "obsSceneCache")), TimeSpan.FromSeconds(15));
         Assert.Equal("[]", Stored(context, "obsSceneCache"));
         Assert.Empty(SourceOptions(cut));
+    }
+
+    [Fact]
+    public async Task A_scan_broken_by_a_malformed_reply_frees_the_buttons()
+    {
+        var (broken, data) = await StandInServer.StartOnCopyAsync();
+        File.WriteAllText(Path.Combine(data, "obs.json"), """[{ "sceneName": "PP Match", "sceneItems": [{ "sourceName": 5, "inputKind": "text_gdiplus_v2" }] }]""");
+        using var context = broken.CreateContext();
+        var cut = RenderConnected(context, StandInServer.ObsPassword, "", broken);
+
+        Button(cut, "Verbindung testen").Click();
+
+        cut.WaitForAssertion(() => Assert.True(Button(cut, "Verbindung testen").HasAttribute("disabled")), TimeSpan.FromSeconds(5));
+        // The scan fails a second later, at the item-list reply; waiting on the page would rethrow its error.
+        await Task.Delay(TimeSpan.FromSeconds(3));
+        Assert.All(cut.FindAll("button"), b => Assert.False(b.HasAttribute("disabled")));
+        await broken.DisposeAsync();
+    }
+
+    [Fact]
+    public void A_player_without_a_ranked_rating_shows_none_of_the_previous_numbers()
+    {
+        using var context = server.CreateContext();
+        var cut = RenderConnected(context, StandInServer.ObsPassword, "");
+
+        Change(cut, "#player1Select", "1101");
+        cut.WaitForAssertion(() => Assert.Contains("1901", cut.Markup), TimeSpan.FromSeconds(10));
+        Change(cut, "#player1Select", "1103");
+
+        cut.WaitForAssertion(() => Assert.DoesNotContain("1901", cut.Markup), TimeSpan.FromSeconds(10));
     }
 
     [Fact]
