@@ -434,7 +434,7 @@ namespace Landelin.Dashboard.Services
             {
                 if (player.AoE != null)
                 {
-                    if (brackets)
+                    if (brackets && player.AoE.Rating is not null)
                     {
                         return $"({player.AoE.Rating})";
                     }
@@ -854,13 +854,13 @@ namespace Landelin.Dashboard.Services
                 case 25:
                     return "Äthiopier";
                 case 26:
-                    return "Malaien";
+                    return "Malier";
                 case 27:
                     return "Berber";
                 case 28:
                     return "Khmer";
                 case 29:
-                    return "Malay";
+                    return "Malaien";
                 case 30:
                     return "Burmesen";
                 case 31:

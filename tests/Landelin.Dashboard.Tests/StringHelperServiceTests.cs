@@ -73,7 +73,7 @@ public class StringHelperServiceTests
     }
 
     [Fact]
-    public void Dates_urls_and_game_types_are_formatted_for_display()
+    public void Dates_urls_game_types_and_civs_are_formatted_for_display()
     {
         Assert.Equal("14.11 - 22:13", service.GetStartedDate(1700000000));
         Assert.Equal("aoe2de://0/42", service.GetJoinUrl(42));
@@ -81,5 +81,6 @@ public class StringHelperServiceTests
         Assert.Equal("https://aoe.ms/replay/?gameId=m1&profileId=", service.GetDownloadUrl(null, "m1"));
         Assert.Equal("WW", service.GetGameType(8));
         Assert.Equal("", service.GetGameType(4));
+        Assert.Equal(("Malier", "Malaien"), (service.GetCivName(26), service.GetCivName(29)));
     }
 }
