@@ -119,20 +119,13 @@ public class FailedRequestTests : IClassFixture<FailingStandInServer>
         using var context = server.CreateContext();
         var lobbies = context.Render<OpenLobbiesComponent>(p => p.Add(c => c.Participants, []));
         var matches = context.Render<OnGoingMatchComponent>(p => p.Add(c => c.Participants, []));
+        var drafts = context.Render<DraftComponent>();
 
         lobbies.WaitForAssertion(() => Assert.Empty(lobbies.FindAll(".spinner-border")), TimeSpan.FromSeconds(10));
         matches.WaitForAssertion(() => Assert.Empty(matches.FindAll(".spinner-border")), TimeSpan.FromSeconds(10));
+        drafts.WaitForAssertion(() => Assert.Empty(drafts.FindAll(".spinner-border")), TimeSpan.FromSeconds(10));
         Assert.Contains("Keine Lobbies gefunden", lobbies.Markup);
         Assert.Contains("Keine Spiele gefunden", matches.Markup);
-    }
-
-    [Fact]
-    public void A_failed_draft_fetch_only_clears_the_spinner()
-    {
-        using var context = server.CreateContext();
-        var drafts = context.Render<DraftComponent>();
-
-        drafts.WaitForAssertion(() => Assert.Empty(drafts.FindAll(".spinner-border")), TimeSpan.FromSeconds(10));
         Assert.Contains("Keine Drafts gefunden", drafts.Markup);
     }
 }
