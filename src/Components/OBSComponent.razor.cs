@@ -94,7 +94,7 @@ namespace Landelin.Dashboard.Components
             builder.AddAttribute(7, "class", "modal-dialog");
             builder.OpenElement(8, "div");
             builder.AddAttribute(9, "class", "modal-content");
-            builder.AddMarkupContent(10, "<div class=\"modal-header\"><h1 class=\"modal-title fs-5\" id=\"faqModalLabel\">OBS Schnittstelle</h1><button type=\"button\" class=\"btn-close\" data-bs-dismiss=\"modal\" aria-label=\"Schließen\"></button></div>");
+            builder.AddMarkupContent(10, "<div class=\"modal-header\"><h1 class=\"modal-title fs-5\" id=\"obsModalLabel\">OBS Schnittstelle</h1><button type=\"button\" class=\"btn-close\" data-bs-dismiss=\"modal\" aria-label=\"Schließen\"></button></div>");
             builder.OpenElement(11, "div");
             builder.AddAttribute(12, "class", "modal-body");
             builder.OpenElement(13, "div");
@@ -472,8 +472,7 @@ namespace Landelin.Dashboard.Components
 
             if (await localStorage.ContainKeyAsync("obsSettings"))
             {
-                var settings = await localStorage.GetItemAsync<OBSSettings>("obsSettings");
-                obsSettings = settings;
+                obsSettings = await localStorage.GetItemAsync<OBSSettings>("obsSettings");
             }
             else
             {
@@ -482,8 +481,7 @@ namespace Landelin.Dashboard.Components
 
             if (await localStorage.ContainKeyAsync("obsSceneCache"))
             {
-                var ob = await localStorage.GetItemAsync<List<OBSSceneCache>>("obsSceneCache");
-                obsSceneCache = ob;
+                obsSceneCache = await localStorage.GetItemAsync<List<OBSSceneCache>>("obsSceneCache");
             }
             else
             {
@@ -1269,8 +1267,7 @@ namespace Landelin.Dashboard.Components
             {
                 // A stored list replaces the defaults as a whole. Any entries it lacks are not
                 // added back here.
-                var ob = await localStorage.GetItemAsync<List<OBSSceneMatch>>("obsSceneMatch");
-                obsSceneMatch = ob;
+                obsSceneMatch = await localStorage.GetItemAsync<List<OBSSceneMatch>>("obsSceneMatch");
             }
             else
             {
@@ -1347,36 +1344,36 @@ namespace Landelin.Dashboard.Components
         /// </summary>
         private async Task SaveObsMatching()
         {
-            obsSceneMatch.First(m => m.FieldName == nameof(selectedSceneLeague)).OBSName = selectedSceneLeague ?? null;
+            obsSceneMatch.First(m => m.FieldName == nameof(selectedSceneLeague)).OBSName = selectedSceneLeague;
 
-            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer1Name)).OBSName = selectedScenePlayer1Name ?? null;
-            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer2Name)).OBSName = selectedScenePlayer2Name ?? null;
+            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer1Name)).OBSName = selectedScenePlayer1Name;
+            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer2Name)).OBSName = selectedScenePlayer2Name;
 
-            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer1PPGames)).OBSName = selectedScenePlayer1PPGames ?? null;
-            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer1PPWins)).OBSName = selectedScenePlayer1PPWins ?? null;
-            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer1PPDefeats)).OBSName = selectedScenePlayer1PPDefeats ?? null;
-            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer1PPWinRate)).OBSName = selectedScenePlayer1PPWinRate ?? null;
-            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer1PPSeasons)).OBSName = selectedScenePlayer1PPSeasons ?? null;
+            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer1PPGames)).OBSName = selectedScenePlayer1PPGames;
+            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer1PPWins)).OBSName = selectedScenePlayer1PPWins;
+            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer1PPDefeats)).OBSName = selectedScenePlayer1PPDefeats;
+            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer1PPWinRate)).OBSName = selectedScenePlayer1PPWinRate;
+            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer1PPSeasons)).OBSName = selectedScenePlayer1PPSeasons;
 
-            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer2PPGames)).OBSName = selectedScenePlayer2PPGames ?? null;
-            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer2PPWins)).OBSName = selectedScenePlayer2PPWins ?? null;
-            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer2PPDefeats)).OBSName = selectedScenePlayer2PPDefeats ?? null;
-            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer2PPWinRate)).OBSName = selectedScenePlayer2PPWinRate ?? null;
-            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer2PPSeasons)).OBSName = selectedScenePlayer2PPSeasons ?? null;
+            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer2PPGames)).OBSName = selectedScenePlayer2PPGames;
+            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer2PPWins)).OBSName = selectedScenePlayer2PPWins;
+            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer2PPDefeats)).OBSName = selectedScenePlayer2PPDefeats;
+            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer2PPWinRate)).OBSName = selectedScenePlayer2PPWinRate;
+            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer2PPSeasons)).OBSName = selectedScenePlayer2PPSeasons;
 
-            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer1Games)).OBSName = selectedScenePlayer1Games ?? null;
-            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer1Wins)).OBSName = selectedScenePlayer1Wins ?? null;
-            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer1Defeats)).OBSName = selectedScenePlayer1Defeats ?? null;
-            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer1WinRate)).OBSName = selectedScenePlayer1WinRate ?? null;
-            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer1Elo)).OBSName = selectedScenePlayer1Elo ?? null;
-            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer1MaxElo)).OBSName = selectedScenePlayer1MaxElo ?? null;
+            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer1Games)).OBSName = selectedScenePlayer1Games;
+            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer1Wins)).OBSName = selectedScenePlayer1Wins;
+            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer1Defeats)).OBSName = selectedScenePlayer1Defeats;
+            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer1WinRate)).OBSName = selectedScenePlayer1WinRate;
+            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer1Elo)).OBSName = selectedScenePlayer1Elo;
+            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer1MaxElo)).OBSName = selectedScenePlayer1MaxElo;
 
-            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer2Games)).OBSName = selectedScenePlayer2Games ?? null;
-            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer2Wins)).OBSName = selectedScenePlayer2Wins ?? null;
-            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer2Defeats)).OBSName = selectedScenePlayer2Defeats ?? null;
-            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer2WinRate)).OBSName = selectedScenePlayer2WinRate ?? null;
-            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer2Elo)).OBSName = selectedScenePlayer2Elo ?? null;
-            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer2MaxElo)).OBSName = selectedScenePlayer2MaxElo ?? null;
+            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer2Games)).OBSName = selectedScenePlayer2Games;
+            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer2Wins)).OBSName = selectedScenePlayer2Wins;
+            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer2Defeats)).OBSName = selectedScenePlayer2Defeats;
+            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer2WinRate)).OBSName = selectedScenePlayer2WinRate;
+            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer2Elo)).OBSName = selectedScenePlayer2Elo;
+            obsSceneMatch.First(m => m.FieldName == nameof(selectedScenePlayer2MaxElo)).OBSName = selectedScenePlayer2MaxElo;
 
             await localStorage.SetItemAsync("obsSceneMatch", obsSceneMatch);
         }
@@ -1391,15 +1388,15 @@ namespace Landelin.Dashboard.Components
             {
                 LandelinAoEPlayer player = await landeLinClient.GetPlayer(selectedPlayer1.Value);
                 rankedPlayer1 = new RankedPlayer { Id = player.Id };
-                var ratings = player.Ratings.FirstOrDefault(r => r.Type == 3);
-                if (ratings is not null)
+                var rating = player.Ratings.FirstOrDefault(r => r.Type == 3);
+                if (rating is not null)
                 {
-                    rankedPlayer1.Games = ratings.Games;
-                    rankedPlayer1.Wins = ratings.Wins;
-                    rankedPlayer1.Defeats = ratings.Losses;
-                    rankedPlayer1.Winrate = ratings.Pct;
-                    rankedPlayer1.Elo = ratings.Rating;
-                    rankedPlayer1.MaxElo = ratings.HighestRating;
+                    rankedPlayer1.Games = rating.Games;
+                    rankedPlayer1.Wins = rating.Wins;
+                    rankedPlayer1.Defeats = rating.Losses;
+                    rankedPlayer1.Winrate = rating.Pct;
+                    rankedPlayer1.Elo = rating.Rating;
+                    rankedPlayer1.MaxElo = rating.HighestRating;
                 }
             }
         }
@@ -1413,15 +1410,15 @@ namespace Landelin.Dashboard.Components
             {
                 LandelinAoEPlayer player = await landeLinClient.GetPlayer(selectedPlayer2.Value);
                 rankedPlayer2 = new RankedPlayer { Id = player.Id };
-                var ratings = player.Ratings.FirstOrDefault(r => r.Type == 3);
-                if (ratings is not null)
+                var rating = player.Ratings.FirstOrDefault(r => r.Type == 3);
+                if (rating is not null)
                 {
-                    rankedPlayer2.Games = ratings.Games;
-                    rankedPlayer2.Wins = ratings.Wins;
-                    rankedPlayer2.Defeats = ratings.Losses;
-                    rankedPlayer2.Winrate = ratings.Pct;
-                    rankedPlayer2.Elo = ratings.Rating;
-                    rankedPlayer2.MaxElo = ratings.HighestRating;
+                    rankedPlayer2.Games = rating.Games;
+                    rankedPlayer2.Wins = rating.Wins;
+                    rankedPlayer2.Defeats = rating.Losses;
+                    rankedPlayer2.Winrate = rating.Pct;
+                    rankedPlayer2.Elo = rating.Rating;
+                    rankedPlayer2.MaxElo = rating.HighestRating;
                 }
             }
         }
