@@ -319,23 +319,23 @@ public class OnGoingMatchComponent : ComponentBase, IDisposable
 
         // Removal is by LobbyId, so every entry sharing a removed id goes, not just the one that
         // was checked.
-        foreach (var match in matchesToRemove)
+        foreach (var lobbyId in matchesToRemove)
         {
-            ongoingMatches.RemoveAll(l => l.LobbyId == match);
+            ongoingMatches.RemoveAll(l => l.LobbyId == lobbyId);
         }
 
         // Ratings are fetched with one request per remaining match, listing all of its profile ids
         // joined by commas, for example "11,22".
         foreach (var match in ongoingMatches)
         {
-            var ranksString = string.Join(",", match.Slots.Select(p => p.ProfileId));
-            var rankRequest = await this.landeLinClient.GetPlayers(ranksString);
+            var playerIds = string.Join(",", match.Slots.Select(p => p.ProfileId));
+            var ratedPlayers = await this.landeLinClient.GetPlayers(playerIds);
             foreach (var player in match.Slots)
             {
-                var playerRank = rankRequest.FirstOrDefault(p => p.Id == player.ProfileId);
+                var playerRank = ratedPlayers.FirstOrDefault(p => p.Id == player.ProfileId);
                 // If no player record or no ratings come back, the slot keeps whatever Rating it
                 // already had.
-                if (playerRank != default && playerRank.Ratings != null)
+                if (playerRank != null && playerRank.Ratings != null)
                 {
                     // Only the rating of Type 3 is used. A player with ratings but none of that
                     // type gets 0, which renders as a blank line.

@@ -177,9 +177,9 @@ public class OpenLobbiesComponent : ComponentBase, IDisposable
         }
 
         // Removal is by LobbyId, so duplicate entries with a removed id all go.
-        foreach (var lobby in lobbiesToDelete)
+        foreach (var lobbyId in lobbiesToDelete)
         {
-            lobbies.RemoveAll(l => l.LobbyId == lobby);
+            lobbies.RemoveAll(l => l.LobbyId == lobbyId);
         }
 
         lastLobbyRefresh = DateTime.Now;
