@@ -478,26 +478,26 @@ namespace Landelin.Dashboard.Services
         /// </summary>
         public string GetLeague(List<LobbyPlayer> players, List<Participant> participants)
         {
-            List<Participant> explayers = new List<Participant>();
+            List<Participant> knownPlayers = new List<Participant>();
             foreach (var player in players)
             {
                 if (participants.Any(p => p.Id == player.ProfileId))
                 {
-                    explayers.Add(participants.First(p => p.Id == player.ProfileId));
+                    knownPlayers.Add(participants.First(p => p.Id == player.ProfileId));
                 }
             }
 
-            if (explayers.Count == 0)
+            if (knownPlayers.Count == 0)
             {
                 return "";
             }
-            else if (explayers.Count == 1)
+            else if (knownPlayers.Count == 1)
             {
-                return explayers.First().League;
+                return knownPlayers.First().League;
             }
 
             string league = "";
-            foreach (var player in explayers)
+            foreach (var player in knownPlayers)
             {
                 if (league != "")
                 {
@@ -524,26 +524,26 @@ namespace Landelin.Dashboard.Services
         /// </summary>
         public string GetLeague(List<OngoingMatchPlayer> players, List<Participant> participants)
         {
-            List<Participant> explayers = new List<Participant>();
+            List<Participant> knownPlayers = new List<Participant>();
             foreach (var player in players)
             {
                 if (participants.Any(p => p.Id == player.ProfileId))
                 {
-                    explayers.Add(participants.First(p => p.Id == player.ProfileId));
+                    knownPlayers.Add(participants.First(p => p.Id == player.ProfileId));
                 }
             }
 
-            if (explayers.Count == 0)
+            if (knownPlayers.Count == 0)
             {
                 return "";
             }
-            else if (explayers.Count == 1)
+            else if (knownPlayers.Count == 1)
             {
-                return explayers.First().League;
+                return knownPlayers.First().League;
             }
 
             string league = "";
-            foreach (var player in explayers)
+            foreach (var player in knownPlayers)
             {
                 if (league != "")
                 {
@@ -570,26 +570,26 @@ namespace Landelin.Dashboard.Services
         /// </summary>
         public string GetLeague(List<AoE2LobbySlot> players, List<Participant> participants)
         {
-            List<Participant> explayers = new List<Participant>();
+            List<Participant> knownPlayers = new List<Participant>();
             foreach (var player in players)
             {
                 if (participants.Any(p => p.Id == player.ProfileId))
                 {
-                    explayers.Add(participants.First(p => p.Id == player.ProfileId));
+                    knownPlayers.Add(participants.First(p => p.Id == player.ProfileId));
                 }
             }
 
-            if (explayers.Count == 0)
+            if (knownPlayers.Count == 0)
             {
                 return "";
             }
-            else if (explayers.Count == 1)
+            else if (knownPlayers.Count == 1)
             {
-                return explayers.First().League;
+                return knownPlayers.First().League;
             }
 
             string league = "";
-            foreach (var player in explayers)
+            foreach (var player in knownPlayers)
             {
                 if (league != "")
                 {
