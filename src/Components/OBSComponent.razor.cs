@@ -544,19 +544,15 @@ namespace Landelin.Dashboard.Components
                     await HandleObsMessageAsync(buffer, result.Count, ws);
                 }
 
-                isGetObsData = false;
-
                 // The merged source list is stored only after a clean end of the loop. If an
                 // exception occurs partway through, the cache stays as it was.
                 await localStorage.SetItemAsync("obsSceneCache", obsSceneCache);
-
-                StateHasChanged();
 
                 Console.WriteLine("Connection closed.");
             }
             finally
             {
-                // The busy flag is also cleared when the loop ends with an exception.
+                // The busy flag is cleared however the loop ends, also with an exception.
                 isGetObsData = false;
                 StateHasChanged();
                 ws?.Dispose();
